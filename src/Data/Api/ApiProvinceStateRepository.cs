@@ -1,0 +1,54 @@
+using Garbetec.Data.Interface;
+using Garbetec.Models;
+using Garbetec.Utilities;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+
+namespace Garbetec.Data.Api
+{
+    /// <summary>
+    /// gets a list of provinces and states from AWS API Gateway
+    /// </summary>
+    class ApiProvinceStateRepository : IProvinceStateRepository
+    {
+        private HttpClient client;
+
+        public ApiProvinceStateRepository()
+        {
+            client = new HttpClient();
+            client.BaseAddress = Jeeves.AWSProvincesUri;
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(
+            new MediaTypeWithQualityHeaderValue("application/json"));
+        }
+
+        /// <summary>
+        /// Gets data remotely from internet
+        /// </summary>
+        public async Task<List<ProvinceState>> GetProvinceStates()
+        {
+            var response = await client.GetAsync("");
+            if (response.IsSuccessStatusCode)
+            {
+                try
+                {
+                    return JsonConvert.DeserializeObject<List<ProvinceState>>(await response.Content.ReadAsStringAsync());
+                }
+                catch (Exception ex)
+                {
+                    var aaa = ex.Message;
+                    return null;
+                }
+
+            }
+            else
+            {
+                throw new System.Exception("Could not access the list of countries.");
+            }
+        }
+    }
+}

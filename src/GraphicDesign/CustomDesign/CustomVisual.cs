@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Garbetec.GraphicDesign.CustomDesign
+{
+    public class CustomVisual : Xamarin.Forms.IVisual
+    {
+        public CustomVisual() { }
+    }
+}

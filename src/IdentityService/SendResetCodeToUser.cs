@@ -1,0 +1,51 @@
+using Garbetec.BrilanexSQLite;
+using Garbetec.Models;
+using System;
+using System.Net;
+using System.Net.Mail;
+using System.Threading.Tasks;
+
+namespace Garbetec.IdentityService
+{
+    /// <summary>
+    /// Provide the verification code to reset the password
+    /// </summary>
+    public static class SendResetCodeToUser
+    {
+        /// <summary>
+        /// send a email with a security code to reset the password
+        /// </summary>
+        /// <param name="Email">recipient email address</param>
+        /// <returns>returns true or false</returns>
+        public async static Task<bool> SendResetCodeViaEmail(string Email)
+        {
+            string resetCode = GenerateSecurityCode.GenerateSecurityCode6Digit();
+            MailMessage mm = new MailMessage();
+            mm.From = new MailAddress("noreply@app-identity.example", "Brilanex APP Identity System");
+            mm.To.Add(Email);
+            mm.Subject = "Brilanex APP Reset Code";
+            mm.Body = "<p>Thank you for choosing Brilanex APP</p>" +
+                        "Your verification code is <strong>" + resetCode + "</strong>." +
+                        "</p>" +
+                        "<p>Sincerely .</p>" +
+                        "<p>app-support.example</p>";
+            mm.IsBodyHtml = true;
+
+            SmtpClient smtp = new SmtpClient();
+            smtp.Port = 587;
+            smtp.Host = "smtp-mail.outlook.com";
+            smtp.EnableSsl = true;
+            smtp.UseDefaultCredentials = false;
+            smtp.Credentials = new NetworkCredential("noreply@app-identity.example", "YOUR_SMTP_PASSWORD");
+            smtp.Send(mm);
+
+            //save in local DB to gain access  after email send successfully
+            var curDB = await SecurityCodeDatabase.Instance;
+            Garbetec.Models.SecurityCode secu = new Garbetec.Models.SecurityCode();
+            secu.ID = 1;
+            secu.SecurityCodeStored = resetCode;
+            await curDB.SaveSecurityCodeAsync(secu);
+            return true;
+        }
+    }
+}

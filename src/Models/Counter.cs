@@ -1,0 +1,7 @@
+namespace Garbetec.Models
+{
+    public class Counter
+    {
+        public int counter { get; set; }
+    }
+}

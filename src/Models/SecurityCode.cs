@@ -1,0 +1,11 @@
+using SQLite;
+
+namespace Garbetec.Models
+{
+    public class SecurityCode
+    {
+        [PrimaryKey, AutoIncrement]
+        public int ID { get; set; }
+        public string SecurityCodeStored { get; set; }
+    }
+}

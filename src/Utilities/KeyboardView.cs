@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Garbetec.Utilities
+{
+    public class KeyboardView : Grid
+    {
+        public KeyboardView()
+        {
+            
+        }
+    }
+}

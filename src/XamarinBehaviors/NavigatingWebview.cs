@@ -1,0 +1,62 @@
+using System;
+using Xamarin.Forms;
+
+namespace Garbetec.XamarinBehaviors
+{
+    public class NavigatingWebview : Behavior<WebView>
+    {
+        protected override void OnAttachedTo(WebView webView)
+        {
+            webView.Navigating += OnWebViewNavigating;
+            base.OnAttachedTo(webView);
+        }
+
+        protected override void OnDetachingFrom(WebView webView)
+        {
+            webView.Navigating -= OnWebViewNavigating;
+            base.OnDetachingFrom(webView);
+        }
+
+        private async void OnWebViewNavigating(object sender, WebNavigatingEventArgs e)
+        {
+
+            if (e.Url == null)
+            {
+                var webview = sender as WebView;
+                webview.Reload();
+            }
+            else
+            {
+                if (e.Url.Contains("trnApproved=1") && !e.Url.Contains("updateCounter=1"))
+                {
+                    try
+                    {
+                        await Shell.Current.GoToAsync(nameof(Pages.Orders.LitCandlePage));
+                    }
+                    catch (Exception err)
+                    {
+                        string error = err.Message;
+                        await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + error);
+                    }
+                }
+
+                else if (e.Url.Contains("trnApproved=0"))
+                {
+                    string errorMessage = GetErrorMessage(e.Url);
+                    await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + errorMessage);
+                }
+
+            }
+        }
+
+        private string GetErrorMessage(string feedback)
+        {
+            feedback = feedback.Substring(feedback.IndexOf("messageText=") + 12);
+            int endIndex = feedback.IndexOf('&');
+            string errorMessage = endIndex >= 0 ? feedback.Substring(0, endIndex) : feedback;
+            errorMessage = errorMessage.Replace("+", " ");
+
+            return errorMessage;
+        }
+    }
+}
