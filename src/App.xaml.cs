@@ -1,17 +1,14 @@
 using Multilingual;
 
-using Garbetec.Extentions;
 using Garbetec.Models;
 using Garbetec.Services;
 using Xamarin.Forms;
 using Garbetec.Views;
-using Garbetec.Pages.MEmberArea;
 using System.Collections.Generic;
 using System;
 
 
 
-using Garbetec.Pages;
 
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup;

@@ -1,5 +1,6 @@
 using Garbetec.BrilanexSQLite;
 using Garbetec.Models;
+using Garbetec.Utilities;
 using System;
 using System.Net;
 using System.Net.Mail;
@@ -32,9 +33,9 @@ namespace Garbetec.IdentityService
             mm.IsBodyHtml = true;
 
             SmtpClient smtp = new SmtpClient();
-            smtp.Port = 587;
-            smtp.Host = "smtp-mail.outlook.com";
-            smtp.EnableSsl = true;
+            smtp.Port = Jeeves.SmtpPort;
+            smtp.Host = Jeeves.SmtpHost;
+            smtp.EnableSsl = Jeeves.SmtpEnableSsl;
             smtp.UseDefaultCredentials = false;
             smtp.Credentials = new NetworkCredential("noreply@app-identity.example", "YOUR_SMTP_PASSWORD");
             smtp.Send(mm);

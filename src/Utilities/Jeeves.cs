@@ -16,6 +16,10 @@ namespace Garbetec.Utilities
 
         public static Uri AWSLightCandleUri = new Uri("https://iotgroup.candleservice.example/iotGroup");
 
+        public static string SmtpHost = "smtp-mail.outlook.com";
+        public static int SmtpPort = 587;
+        public static bool SmtpEnableSsl = true;
+
         public static ApiException CreateApiException(HttpResponseMessage response)
         {
             var content = response.Content.ReadAsStringAsync().Result;

@@ -1,6 +1,5 @@
 using Garbetec.BrilanexSQLite;
 using Garbetec.Models;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;
 

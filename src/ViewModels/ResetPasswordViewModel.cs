@@ -1,5 +1,4 @@
 using Garbetec.BrilanexSQLite;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using Garbetec.BrilanexSQLite;
 using Garbetec.Models;
-using Garbetec.MultilingualResources;
 using Xamarin.Forms;
 
 namespace Garbetec.ViewModels

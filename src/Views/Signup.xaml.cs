@@ -7,7 +7,23 @@ using Multilingual;
 
 namespace Garbetec.Views 
 {
-    public partial class Signup
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Signup : ContentPage
     {
+        SignupViewModel _viewModel;
+
+        public Signup()
+        {
+            InitializeComponent();
+
+            BindingContext = _viewModel = new SignupViewModel();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            _viewModel.ClearInput();
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace Garbetec.XamarinBehaviors
                 {
                     try
                     {
-                        await Shell.Current.GoToAsync(nameof(Pages.Orders.LitCandlePage));
+                        await Shell.Current.GoToAsync(nameof(Views.LitCandlePage));
                     }
                     catch (Exception err)
                     {
