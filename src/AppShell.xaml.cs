@@ -53,9 +53,12 @@ namespace Garbetec
             // Properties are saved before navigating so the signed-out state survives an app
             // restart.
             await Application.Current.SavePropertiesAsync();
-            // The "//" prefix makes this absolute navigation to the LoginPage shell item,
-            // replacing the current stack rather than pushing onto it.
+            // The "//" prefix makes this absolute navigation to the LoginPage shell item. It keeps
+            // the pages pushed in the stack it leaves and in the sign-in page's stack (sign up,
+            // reset password), so both are popped to show the sign-in page itself.
+            await Shell.Current.Navigation.PopToRootAsync();
             await Shell.Current.GoToAsync("//LoginPage");
+            await Shell.Current.Navigation.PopToRootAsync();
         }
 
         /// <summary>

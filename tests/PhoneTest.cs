@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Garbetec.BrilanexSQLite;
 using Garbetec.Models;
+using Newtonsoft.Json;
+using Phone;
+using Services;
 using SQLite;
 using Xunit;
 
@@ -11,14 +15,16 @@ using Xunit;
 namespace Garbetec.Tests
 {
     /// <summary>
-    /// Starts the app on the phone stand-in with no local user and no saved properties, in a data
-    /// folder of the tests' own, and keeps what the phone and its stand-ins print.
+    /// Starts the service stand-ins and the app on the phone stand-in, as the start command does,
+    /// with no local user, favourite church or saved properties, in a data folder of the tests'
+    /// own, and keeps what the phone and the stand-ins print.
     /// </summary>
     public abstract class PhoneTest : IDisposable
     {
         private readonly TextWriter console = Console.Out;
         protected readonly StringWriter Output = new StringWriter();
-        protected readonly global::Phone.Phone Phone;
+        protected LocalServices Services;
+        protected global::Phone.Phone Phone;
 
         [ModuleInitializer]
         internal static void UseOwnDataFolder()
@@ -30,18 +36,51 @@ namespace Garbetec.Tests
 
         protected PhoneTest()
         {
-            using (var database = new SQLiteConnection(Constants.DatabasePath))
+            using (var database = Database())
             {
-                database.CreateTable<UserProfileLocal>();
-                database.CreateTable<ChurchLocal>();
-                database.CreateTable<SecurityCode>();
                 database.DeleteAll<UserProfileLocal>();
                 database.DeleteAll<ChurchLocal>();
                 database.DeleteAll<SecurityCode>();
+                // The app saves its rows with ID 1, which an AUTOINCREMENT key only gives in new tables.
+                database.Execute("DELETE FROM sqlite_sequence");
             }
-            File.Delete(global::Phone.PropertiesStore.FilePath);
+            File.Delete(PropertiesStore.FilePath);
+            Billing.ApprovePayments = false;
             Console.SetOut(Output);
+        }
+
+        protected static SQLiteConnection Database()
+        {
+            var database = new SQLiteConnection(Constants.DatabasePath);
+            database.CreateTable<UserProfileLocal>();
+            database.CreateTable<ChurchLocal>();
+            database.CreateTable<SecurityCode>();
+            return database;
+        }
+
+        protected static void AddLocalUser(string email, string password)
+        {
+            using (var database = Database())
+                database.Insert(new UserProfileLocal { ID = 1, FirstName = "Ann", LastName = "Lee", Email = email, Password = password, ConfirmPassword = password });
+        }
+
+        protected static string SavedProperty(string key) =>
+            JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(PropertiesStore.FilePath))[key]?.ToString();
+
+        /// <summary>Starts the stand-ins (with another data file if given) and the app.</summary>
+        protected string Start(string dataFile = null)
+        {
+            Services = new LocalServices(dataFile ?? CandleService.DefaultDataFile);
             Phone = new global::Phone.Phone();
+            return Phone.Screen;
+        }
+
+        /// <summary>Signs the local user ann@example.com in and returns the page that opens.</summary>
+        protected string SignIn()
+        {
+            AddLocalUser("ann@example.com", "secret1");
+            Start();
+            return Do("type txtUsername ann@example.com", "type txtPassword secret1", "tap btnLogin");
         }
 
         protected string Do(params string[] lines)
@@ -53,7 +92,8 @@ namespace Garbetec.Tests
 
         public virtual void Dispose()
         {
-            Phone.Dispose();
+            Phone?.Dispose();
+            Services?.Dispose();
             Console.SetOut(console);
         }
     }

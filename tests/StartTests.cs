@@ -7,7 +7,7 @@ namespace Garbetec.Tests
         [Fact]
         public void TheAppOpensOnTheSignInPage()
         {
-            string screen = Phone.Screen;
+            string screen = Start();
 
             Assert.StartsWith("== //LoginPage\n", screen);
             Assert.Contains("entry txtUsername [Email]: \n", screen);

@@ -68,6 +68,7 @@ namespace Garbetec.ViewModels
             try
             {
                 await Shell.Current.GoToAsync("//HomePage");
+                await Shell.Current.Navigation.PopToRootAsync();
             }
             catch (Exception ex)
             {
@@ -88,7 +89,9 @@ namespace Garbetec.ViewModels
             {
                 Application.Current.Properties["Logged"] = "False";
                 await Application.Current.SavePropertiesAsync();
+                await Shell.Current.Navigation.PopToRootAsync();
                 await Shell.Current.GoToAsync("//LoginPage");
+                await Shell.Current.Navigation.PopToRootAsync();
             }
             catch (Exception ex)
             {

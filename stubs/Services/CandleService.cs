@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Services
@@ -21,7 +22,8 @@ namespace Services
 
         public CandleService(string dataFile)
         {
-            data = JObject.Parse(File.ReadAllText(dataFile));
+            using (var reader = new JsonTextReader(File.OpenText(dataFile)) { FloatParseHandling = FloatParseHandling.Decimal })
+                data = JObject.Load(reader);
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
