@@ -68,6 +68,7 @@ namespace Garbetec.ViewModels
             try
             {
                 await Shell.Current.GoToAsync("//HomePage");
+                // From the Profile flyout item, Home's stack still holds the pages pushed before.
                 await Shell.Current.Navigation.PopToRootAsync();
             }
             catch (Exception ex)
@@ -89,6 +90,7 @@ namespace Garbetec.ViewModels
             {
                 Application.Current.Properties["Logged"] = "False";
                 await Application.Current.SavePropertiesAsync();
+                // Pop the stack being left and the sign-in page's, as AppShell's sign out does.
                 await Shell.Current.Navigation.PopToRootAsync();
                 await Shell.Current.GoToAsync("//LoginPage");
                 await Shell.Current.Navigation.PopToRootAsync();
