@@ -58,6 +58,7 @@ namespace Garbetec.Tests
             return database;
         }
 
+        /// <summary>A local user whose password an earlier version saved as typed.</summary>
         protected static void AddLocalUser(string email, string password)
         {
             using (var database = Database())

@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Garbetec.Models;
 using Xunit;
 
 namespace Garbetec.Tests
@@ -11,6 +12,9 @@ namespace Garbetec.Tests
         public void TheMailedCodeSetsANewPassword()
         {
             AddLocalUser("ann@example.com", "secret1");
+            // An AUTOINCREMENT key gives ID 1 only in a new table, so a saved code can have another ID.
+            using (var database = Database())
+                database.InsertOrReplace(new SecurityCode { ID = 2, SecurityCodeStored = "123456" });
             Start();
 
             string process = Do("tap btnForgotPassword", "type txtEmail ann@example.com", "tap btnSendResetCode");
@@ -19,6 +23,8 @@ namespace Garbetec.Tests
 
             string home = Do("type txtSecurityCode " + MailedCode(), "type txtPassword secret9", "type txtConfirmPassword secret9", "tap btnResetPassword");
             Assert.StartsWith("== //HomePage\n", home);
+            using (var database = Database())
+                Assert.DoesNotContain("secret9", database.Get<UserProfileLocal>(1).Password);
 
             Do("tap Sign out");
             Assert.Contains("Username or Password is Incorrect!", Do("type txtUsername ann@example.com", "type txtPassword secret1", "tap btnLogin"));

@@ -1,3 +1,4 @@
+using Garbetec.Models;
 using Xunit;
 
 namespace Garbetec.Tests
@@ -13,6 +14,8 @@ namespace Garbetec.Tests
 
             Assert.StartsWith("== //HomePage\n", screen);
             Assert.Equal("True", SavedProperty("Logged"));
+            using (var database = Database())
+                Assert.DoesNotContain("password", database.Get<UserProfileLocal>(1).Password);
         }
 
         [Fact]
@@ -38,6 +41,8 @@ namespace Garbetec.Tests
         public void ProfileShowsTheUserAndLogoutReturnsToSignIn()
         {
             SignIn();
+            using (var database = Database())
+                Assert.DoesNotContain("secret1", database.Get<UserProfileLocal>(1).Password);
 
             string profile = Do("tap Profile");
             Assert.StartsWith("== //HomePage/ProfilePage\n", profile);

@@ -12,6 +12,9 @@ namespace Garbetec.Tests
         [Fact]
         public void SigningUpSavesTheLocalUserAndOpensHome()
         {
+            // An AUTOINCREMENT key gives ID 1 only in a new table, so a saved user can have another ID.
+            using (var database = Database())
+                database.InsertOrReplace(new UserProfileLocal { ID = 2, FirstName = "Bob", LastName = "Roy", Email = "bob@example.com", Password = "secret2", ConfirmPassword = "secret2" });
             Start();
             Assert.StartsWith("== //LoginPage/Signup\n", Do("tap btnSignup"));
 
@@ -22,8 +25,10 @@ namespace Garbetec.Tests
             using (var database = Database())
             {
                 var user = database.Get<UserProfileLocal>(1);
-                Assert.Equal(("Ann", "Lee", "ann@example.com", "secret1"), (user.FirstName, user.LastName, user.Email, user.Password));
+                Assert.Equal(("Ann", "Lee", "ann@example.com"), (user.FirstName, user.LastName, user.Email));
+                Assert.DoesNotContain("secret1", user.Password + user.ConfirmPassword);
             }
+            Assert.StartsWith("== //HomePage\n", Do("tap Sign out", "type txtUsername ann@example.com", "type txtPassword secret1", "tap btnLogin"));
         }
 
         [Fact]

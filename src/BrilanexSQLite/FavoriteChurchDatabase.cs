@@ -60,7 +60,7 @@ namespace Garbetec.BrilanexSQLite
         {
             if (Database.Table<ChurchLocal>().CountAsync().Result > 0)
             {
-                return Database.UpdateAsync(churchLocal);
+                return Database.InsertOrReplaceAsync(churchLocal);
             }
             return Database.InsertAsync(churchLocal);
         }

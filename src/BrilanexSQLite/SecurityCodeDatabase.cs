@@ -60,7 +60,7 @@ namespace Garbetec.BrilanexSQLite
         {
             if (Database.Table<SecurityCode>().CountAsync().Result > 0)
             {
-                return Database.UpdateAsync(securityCode);
+                return Database.InsertOrReplaceAsync(securityCode);
             }
             return Database.InsertAsync(securityCode);
         }

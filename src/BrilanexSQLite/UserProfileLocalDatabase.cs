@@ -4,6 +4,7 @@ using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -12,6 +13,10 @@ namespace Garbetec.BrilanexSQLite
     public class UserProfileLocalDatabase
     {
         private static SQLiteAsyncConnection Database;
+
+        // Passwords are saved as a salted PBKDF2 hash, "PBKDF2:salt:hash" in Base64, never as typed.
+        private const string PasswordHashPrefix = "PBKDF2:";
+        private const int PasswordHashIterations = 10000;
 
         public UserProfileLocalDatabase()
         {
@@ -55,9 +60,11 @@ namespace Garbetec.BrilanexSQLite
         /// <returns>returns id</returns>
         public Task<int> SaveUserLocalAsync(UserProfileLocal userLocal)
         {
+            userLocal.Password = HashPassword(userLocal.Password);
+            userLocal.ConfirmPassword = HashPassword(userLocal.ConfirmPassword);
             if (Database.Table<UserProfileLocal>().CountAsync().Result > 0)
             {
-                return Database.UpdateAsync(userLocal);
+                return Database.InsertOrReplaceAsync(userLocal);
             }
             return Database.InsertAsync(userLocal);
         }
@@ -78,18 +85,31 @@ namespace Garbetec.BrilanexSQLite
         /// <param name="username"></param>
         /// <param name="pwd"></param>
         /// <returns></returns>
-        public Task<bool> LoginUserLocalAsync(string username,string pwd)
+        public async Task<bool> LoginUserLocalAsync(string username,string pwd)
         {
-            var usr = Database.Table<UserProfileLocal>()
-                            .Where(u=>u.Email==username && u.Password==pwd)
-                            .FirstOrDefaultAsync()
-                            .Result;
-            if (usr != null)
-            {
-                return Task.FromResult(true);
-            }
-            else
-                return Task.FromResult(false);
+            var usr = await Database.Table<UserProfileLocal>()
+                            .Where(u=>u.Email==username)
+                            .FirstOrDefaultAsync();
+            if (usr == null)
+                return false;
+            if (usr.Password != null && usr.Password.StartsWith(PasswordHashPrefix))
+                return usr.Password == HashPassword(pwd, Convert.FromBase64String(usr.Password.Split(':')[1]));
+
+            // A password that an earlier version saved as typed is saved again, hashed, at its
+            // first sign-in.
+            if (usr.Password != pwd)
+                return false;
+            await SaveUserLocalAsync(usr);
+            return true;
+        }
+
+        /// <summary>
+        /// hash a password with the salt given, or with a new random one
+        /// </summary>
+        private static string HashPassword(string password, byte[] salt = null)
+        {
+            using (var pbkdf2 = salt == null ? new Rfc2898DeriveBytes(password, 16, PasswordHashIterations) : new Rfc2898DeriveBytes(password, salt, PasswordHashIterations))
+                return PasswordHashPrefix + Convert.ToBase64String(pbkdf2.Salt) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(20));
         }
 
         public Task<int> CountRowsAsync()

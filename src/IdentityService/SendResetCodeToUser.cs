@@ -37,8 +37,10 @@ namespace Garbetec.IdentityService
             smtp.Host = Jeeves.SmtpHost;
             smtp.EnableSsl = Jeeves.SmtpEnableSsl;
             smtp.UseDefaultCredentials = false;
-            smtp.Credentials = new NetworkCredential("noreply@app-identity.example", "YOUR_SMTP_PASSWORD");
-            smtp.Send(mm);
+            smtp.Credentials = new NetworkCredential("noreply@app-identity.example", Jeeves.SmtpPassword);
+            using (mm)
+            using (smtp)
+                smtp.Send(mm);
 
             //save in local DB to gain access  after email send successfully
             var curDB = await SecurityCodeDatabase.Instance;

@@ -19,6 +19,9 @@ namespace Garbetec.Utilities
         public static string SmtpHost = "smtp-mail.outlook.com";
         public static int SmtpPort = 587;
         public static bool SmtpEnableSsl = true;
+        // The mail account's password is not kept in the code: the platform project that ships
+        // the app sets it at start.
+        public static string SmtpPassword;
 
         public static ApiException CreateApiException(HttpResponseMessage response)
         {
@@ -26,9 +29,9 @@ namespace Garbetec.Utilities
             var error = new { message = "", errors = new Dictionary<string, string[]>() };
             var errorMessage = JsonConvert.DeserializeAnonymousType(content, error);
             var e = new ApiException(response);
-            if (errorMessage.message != null)
+            if (errorMessage?.message != null)
                 e.Data.Add(-1, errorMessage.message);
-            if (errorMessage.errors != null)
+            if (errorMessage?.errors != null)
                 foreach (var kv in errorMessage.errors)
                     e.Data.Add(kv.Key, kv.Value[0]);
             return e;

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Garbetec.BrilanexSQLite;
 using Xamarin.Forms;
 using Garbetec.Views;
@@ -71,6 +72,7 @@ namespace Garbetec.ViewModels
         public bool ActivityIndicatorRunning { get { return activityIndicatorRunning; } set { activityIndicatorRunning = value; } }
 
         string emailRegex = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
+        Task seedLocalUser = Task.CompletedTask;
         public LoginViewModel()
         {
             BtnLogin = new Command((obj) => OnLogin(obj));
@@ -94,7 +96,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -116,9 +118,10 @@ namespace Garbetec.ViewModels
 
                     OnPropertyChanged("ActivityIndicatorRunning");
 
-                    // Result blocks until the local check finishes. Only a true result marks the
-                    // session as logged in.
-                    if ((await UserProfileLocalDatabase.Instance).LoginUserLocalAsync(Username, Password).Result)
+                    // The default user is seeded before the local check. Only a true result marks
+                    // the session as logged in.
+                    await seedLocalUser;
+                    if (await (await UserProfileLocalDatabase.Instance).LoginUserLocalAsync(Username, Password))
                     {
                         // The flag is stored as the string "True" and saved at once, so it
                         // survives a restart.
@@ -196,12 +199,14 @@ namespace Garbetec.ViewModels
             catch (Exception ex)
             {
                 exception = ex;
+                ActivityIndicatorRunning = false;
+                OnPropertyChanged("ActivityIndicatorRunning");
             }
             finally
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -362,7 +367,7 @@ namespace Garbetec.ViewModels
             //Seed Default Local User
             if (username == "default.user@example.com" && password == "password")
             {
-                SeedLocalUser();
+                seedLocalUser = SeedLocalUser();
             }
 
             return valid;
@@ -399,7 +404,7 @@ namespace Garbetec.ViewModels
         /// Inserts the default profile only when the table has zero rows, so it never adds a second
         /// user.
         /// </summary>
-        private async void SeedLocalUser()
+        private async Task SeedLocalUser()
         {
             UserProfileLocalDatabase databaseLocalUserProfileSeed = await UserProfileLocalDatabase.Instance;
 
