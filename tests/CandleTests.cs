@@ -13,9 +13,9 @@ namespace Garbetec.Tests
 {
     public class CandleTests : PhoneTest
     {
-        private string ChooseNotreDameBasilica() =>
+        private string ChooseNotreDameBasilica(string name = "Mary Jones") =>
             Do("tap btnLocationDonate", "pick pckCountry Canada", "pick pckProvince Quebec",
-               "pick pckChurckList Notre-Dame Basilica", "type txtInTheNameOf Mary Jones", "tap btnDonate");
+               "pick pckChurckList Notre-Dame Basilica", "type txtInTheNameOf " + name, "tap btnDonate");
 
         private string PaymentAddress() => Regex.Match(Output.ToString(), @"\[web view\] load (\S+)").Groups[1].Value;
 
@@ -33,6 +33,9 @@ namespace Garbetec.Tests
             Assert.Equal(1, LocationDonateViewModel.SelectedESP32Device.ChurchID);
             Assert.Equal("Mary Jones", LocationDonateViewModel.InTheNameOfGlobal);
             Assert.StartsWith("== //HomePage/LocationDonatePage/LocationDetailPage/LocationDonatePage\n", Do("tap btnCancel"));
+
+            // The candle service has no device at this church.
+            Assert.StartsWith("== //HomePage/LocationDonatePage/LocationDetailPage/LocationDonatePage\n", Do("pick pckChurckList Sacre-Coeur Basilica", "tap btnDonate"));
         }
 
         [Fact]
@@ -76,14 +79,14 @@ namespace Garbetec.Tests
         public void ContinueSendsThePaymentAddressToTheGateway()
         {
             SignIn();
-            ChooseNotreDameBasilica();
+            ChooseNotreDameBasilica("Mary & Joseph");
 
             Do("tap btnContinue");
 
             var address = new Uri(PaymentAddress());
             var query = HttpUtility.ParseQueryString(address.Query);
             Assert.Equal("https://web.na.bambora.com/scripts/payment/payment.asp", address.GetLeftPart(UriPartial.Path));
-            Assert.Equal(("300200578", "5.00", "P", "Mary Jones", "ann@example.com", "mobile", "1", "Notre-Dame Basilica", "eng"),
+            Assert.Equal(("300200578", "5.00", "P", "Mary & Joseph", "ann@example.com", "mobile", "1", "Notre-Dame Basilica", "eng"),
                 (query["merchant_id"], query["trnAmount"], query["trnType"], query["ordName"], query["ordEmailAddress"], query["ref3"], query["ref4"], query["ref5"], query["trnLanguage"]));
             Assert.Equal("110 Notre-Dame St W, Montreal, Quebec,Canada,H2Y 1T1", query["ref2"]);
             Assert.Matches(@"^\d{14,17}$", query["trnOrderNumber"]);
@@ -105,6 +108,22 @@ namespace Garbetec.Tests
             Assert.StartsWith("== //HomePage\n", Do("tap btnBack"));
             Assert.Contains("label: Favourite church\nbutton", Do("tap Profile"));
             Assert.DoesNotContain("[notification", Output.ToString());
+        }
+
+        [Fact]
+        public void ANewFavouriteIsSavedWhenARowOfAnotherIDIsThere()
+        {
+            // An AUTOINCREMENT key gives ID 1 only in a new table, so a favourite can have another ID.
+            using (var database = Database())
+                database.InsertOrReplace(new ChurchLocal { ID = 2, ChurchID = 3, Name = "St Michael Cathedral" });
+            SignIn();
+            ChooseNotreDameBasilica();
+            Billing.ApprovePayments = true;
+
+            Do("tap btnContinue");
+
+            using (var database = Database())
+                Assert.Equal("Notre-Dame Basilica", database.Get<ChurchLocal>(1).Name);
         }
 
         [Theory]

@@ -31,7 +31,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 
@@ -52,7 +52,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 

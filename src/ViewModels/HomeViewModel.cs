@@ -37,12 +37,14 @@ namespace Garbetec.ViewModels
             catch (Exception ex)
             {
                 myException = ex;
+                ActivityIndicatorRunning = false;
+                OnPropertyChanged(nameof(ActivityIndicatorRunning));
             }
             finally
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 
@@ -64,7 +66,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 
@@ -86,7 +88,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 

@@ -103,7 +103,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -159,7 +159,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -190,7 +190,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -250,8 +250,8 @@ namespace Garbetec.ViewModels
                     break;
                 case App.mutilingual.Italian:
                     Plugin.LocalNotifications.CrossLocalNotifications.Current.Show("È tempo di accendere un nuovo cero",
-                    "Il cero acceso presso si è " + myChurch.Name.ToString()
-                    + " spento. Desideri accendere un nuovo cero?",
+                    "Il cero acceso presso " + myChurch.Name.ToString()
+                    + " si è spento. Desideri accendere un nuovo cero?",
                     102,
                     DateTime.Now.AddDays(5d));
                     break;
@@ -264,8 +264,8 @@ namespace Garbetec.ViewModels
                     break;
                 case App.mutilingual.Spanish:
                     Plugin.LocalNotifications.CrossLocalNotifications.Current.Show("Es hora de encender una nueva vela",
-                    "La vela de se ha " + myChurch.Name.ToString()
-                    + " apagado. ¿Desea encender una nueva vela?",
+                    "La vela de " + myChurch.Name.ToString()
+                    + " se ha apagado. ¿Desea encender una nueva vela?",
                     102,
                     DateTime.Now.AddDays(5d));
                     break;

@@ -3,6 +3,7 @@ using Garbetec.Models;
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using Xamarin.Forms;
@@ -45,12 +46,14 @@ namespace Garbetec.ViewModels
             catch (Exception ex)
             {
                 myException = ex;
+                ActivityIndicatorRunning = false;
+                OnPropertyChanged(nameof(ActivityIndicatorRunning));
             }
             finally
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
 
@@ -71,7 +74,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -91,7 +94,7 @@ namespace Garbetec.ViewModels
             {
                 if (myException != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + myException.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(myException.Message));
                 }
             }
         }
@@ -277,17 +280,17 @@ namespace Garbetec.ViewModels
 
         private string trnType => "&trnType=P";
 
-        private string ordName => "&ordName=" + InTheNameOf.Replace(" ", "+");
-        private string ordEmailAddress => "&ordEmailAddress=" + HomeViewModel.GlobalUserProfileLocal.Email;
+        private string ordName => "&ordName=" + WebUtility.UrlEncode(InTheNameOf);
+        private string ordEmailAddress => "&ordEmailAddress=" + WebUtility.UrlEncode(HomeViewModel.GlobalUserProfileLocal.Email);
         private string ref1 => "&ref1=" + "Add order name here".Replace(" ", "+");
-        private string ref2 => "&ref2=" + PassedChurch.Address.Replace(" ", "+") +
-                               ",+" + PassedChurch.City.Replace(" ", "+") +
-                               ",+" +  PassedProvinceState.Name.ToString().Replace(" ", "+") +
-                               "," + PassedCountry.Name.ToString().Replace(" ", "+") +
-                               "," + PassedChurch.Postcode.ToString().Replace(" ", "+");
+        private string ref2 => "&ref2=" + WebUtility.UrlEncode(PassedChurch.Address) +
+                               ",+" + WebUtility.UrlEncode(PassedChurch.City) +
+                               ",+" +  WebUtility.UrlEncode(PassedProvinceState.Name.ToString()) +
+                               "," + WebUtility.UrlEncode(PassedCountry.Name.ToString()) +
+                               "," + WebUtility.UrlEncode(PassedChurch.Postcode.ToString());
         private string ref3 => "&ref3=mobile";
         private string ref4 => "&ref4=" + PassedChurch.ID.ToString();
-        private string ref5 => "&ref5=" + PassedChurch.Name.Replace(" ", "+");
+        private string ref5 => "&ref5=" + WebUtility.UrlEncode(PassedChurch.Name);
         
         private string trnLanguage
         {

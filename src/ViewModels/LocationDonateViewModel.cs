@@ -81,7 +81,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -134,14 +134,15 @@ namespace Garbetec.ViewModels
                 {
                     try
                     {
-                        // The returned bool is not checked. If the church has no devices,
-                        // SelectedESP32Device keeps whatever an earlier call stored.
-                        await SelectRandomESP32(_selectedChurch);
-
-                        // This builds a route such as
-                        // "LocationDetailPage?ChurchID=12&InTheNameOf=Ann Lee". The name is
-                        // inserted as typed.
-                        await Shell.Current.GoToAsync(string.Format("{0}?{1}={2}&{3}={4}", nameof(LocationDetailPage), "ChurchID", _selectedChurch.ID, "InTheNameOf", InTheNameToPayment));
+                        // Goes on only when a device of this church was picked: with none, or
+                        // when the lookup fails, SelectedESP32Device is not this church's.
+                        if (await SelectRandomESP32(_selectedChurch))
+                        {
+                            // This builds a route such as
+                            // "LocationDetailPage?ChurchID=12&InTheNameOf=Ann%20Lee". The name is
+                            // escaped.
+                            await Shell.Current.GoToAsync(string.Format("{0}?{1}={2}&{3}={4}", nameof(LocationDetailPage), "ChurchID", _selectedChurch.ID, "InTheNameOf", Uri.EscapeDataString(InTheNameToPayment)));
+                        }
 
                         ActivityIndicatorRunning = false;
 
@@ -151,9 +152,7 @@ namespace Garbetec.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        // This writes the backing field, so no change event is raised for the
-                        // message text; only its visibility is announced.
-                        _errorMessageLocationDonate = ex.Message;
+                        ErrorMessageLocationDonate = ex.Message;
                         IsVisibleErrorMessage = true;
                         OnPropertyChanged("IsVisibleErrorMessage");
                         ActivityIndicatorRunning = false;
@@ -175,7 +174,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -465,7 +464,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -521,8 +520,8 @@ namespace Garbetec.ViewModels
                 if (exception != null)
                 {
                     // On failure the exception page is shown and false is returned, so the caller
-                    // still goes on to navigate.
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    // does not navigate.
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }
@@ -56,7 +56,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + exception.Message);
+                    await Shell.Current.GoToAsync(nameof(GlobalExceptionPage) + "?MyExceptionMessage=" + Uri.EscapeDataString(exception.Message));
                 }
             }
         }

@@ -58,7 +58,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -79,7 +79,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }

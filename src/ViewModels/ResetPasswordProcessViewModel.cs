@@ -56,7 +56,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -142,7 +142,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -201,7 +201,7 @@ namespace Garbetec.ViewModels
                 OnPropertyChanged(nameof(ErrorResult));
             }
 
-            if (Password != ConfirmPassword)
+            if (string.IsNullOrEmpty(Password) || Password != ConfirmPassword)
             {
                 switch (App.phoneLanguage)
                 {

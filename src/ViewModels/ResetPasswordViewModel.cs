@@ -58,7 +58,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace Garbetec.ViewModels
             {
                 if (error != null)
                 {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + error.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(error.Message));
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace Garbetec.ViewModels
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync($"GlobalExceptionPage?MyExceptionMessage={exception.Message}");
+                    await Shell.Current.GoToAsync($"GlobalExceptionPage?MyExceptionMessage={Uri.EscapeDataString(exception.Message)}");
                 }
             }
             
@@ -182,12 +182,14 @@ namespace Garbetec.ViewModels
             catch (Exception ex)
             {
                 exception = ex;
+                ActivityIndicatorRunning = false;
+                OnPropertyChanged("ActivityIndicatorRunning");
             }
             finally
             {
                 if (exception != null)
                 {
-                    await Shell.Current.GoToAsync($"GlobalExceptionPage?MyExceptionMessage={exception.Message}");
+                    await Shell.Current.GoToAsync($"GlobalExceptionPage?MyExceptionMessage={Uri.EscapeDataString(exception.Message)}");
                 }
             }
 

@@ -52,7 +52,7 @@ namespace Garbetec.Views
                 App.softwareVersionOnServer = await softwareVersionRepository.GetSoftwareVersion();
             // Loads the saved user with ID 1; a missing profile throws here and is shown as an
             // error below.
-            var userProfile = (await UserProfileLocalDatabase.Instance).GetUserLocalByIDAsync(1).Result;
+            var userProfile = await (await UserProfileLocalDatabase.Instance).GetUserLocalByIDAsync(1);
                 App.currentUsername = userProfile.FirstName + " " + userProfile.LastName;
             }
             catch (Exception exception)
@@ -74,7 +74,7 @@ namespace Garbetec.Views
                 // Update navigation comes first, then the error page, so both can be shown in
                 // turn.
                 if (exceptionStored != null) {
-                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + exceptionStored.Message);
+                    await Shell.Current.GoToAsync("GlobalExceptionPage?MyExceptionMessage=" + Uri.EscapeDataString(exceptionStored.Message));
                 }
             }
         }

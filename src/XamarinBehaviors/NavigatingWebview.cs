@@ -36,7 +36,7 @@ namespace Garbetec.XamarinBehaviors
                     catch (Exception err)
                     {
                         string error = err.Message;
-                        await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + error);
+                        await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + Uri.EscapeDataString(error));
                     }
                 }
 
@@ -51,7 +51,8 @@ namespace Garbetec.XamarinBehaviors
 
         private string GetErrorMessage(string feedback)
         {
-            feedback = feedback.Substring(feedback.IndexOf("messageText=") + 12);
+            int startIndex = feedback.IndexOf("messageText=");
+            feedback = startIndex >= 0 ? feedback.Substring(startIndex + 12) : "";
             int endIndex = feedback.IndexOf('&');
             string errorMessage = endIndex >= 0 ? feedback.Substring(0, endIndex) : feedback;
             errorMessage = errorMessage.Replace("+", " ");
