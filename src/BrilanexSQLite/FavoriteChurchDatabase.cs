@@ -26,7 +26,7 @@ namespace Garbetec.BrilanexSQLite
         {
             var instance = new FavoriteChurchDatabase();
 
-            CreateTableResult result = await Database.CreateTableAsync<ChurchLocal>();
+            await Database.CreateTableAsync<ChurchLocal>();
             return instance;
         });
 

@@ -26,7 +26,7 @@ namespace Garbetec.BrilanexSQLite
         {
             var instance = new SecurityCodeDatabase();
 
-            CreateTableResult result = await Database.CreateTableAsync<SecurityCode>();
+            await Database.CreateTableAsync<SecurityCode>();
             return instance;
         });
 

@@ -28,7 +28,7 @@ namespace Garbetec.BrilanexSQLite
         {
             var instance = new UserProfileLocalDatabase();
 
-            CreateTableResult result = await Database.CreateTableAsync<UserProfileLocal>();
+            await Database.CreateTableAsync<UserProfileLocal>();
             return instance;
         });
 

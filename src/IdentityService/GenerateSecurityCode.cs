@@ -21,8 +21,7 @@ namespace Garbetec.IdentityService
                 generator.GetBytes(randomBytes);
             }
             uint value = BitConverter.ToUInt32(randomBytes, 0) % 1000000;
-            string SecurityCode = value.ToString("000000");
-            return SecurityCode;
+            return value.ToString("000000");
         }
     }
 }

@@ -35,8 +35,7 @@ namespace Garbetec.XamarinBehaviors
                     }
                     catch (Exception err)
                     {
-                        string error = err.Message;
-                        await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + Uri.EscapeDataString(error));
+                        await Shell.Current.GoToAsync("ErrorPaymentPage?ErrorFeedbackMessage=" + Uri.EscapeDataString(err.Message));
                     }
                 }
 

@@ -38,9 +38,8 @@ namespace Garbetec.Data.Api
                 {
                     return JsonConvert.DeserializeObject<List<Country>>(await response.Content.ReadAsStringAsync());
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var aaa = ex.Message;
                     return null;
                 }
 

@@ -37,9 +37,8 @@ namespace Garbetec.Data.Api
                 {
                     return JsonConvert.DeserializeObject<SoftwareVersion>(await response.Content.ReadAsStringAsync());
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var aaa = ex.Message;
                     return null;
                 }
 
