@@ -67,10 +67,9 @@ namespace Garbetec
         private async void SeedLocalUser()
         {
             var userProfileLocalDatabase = await UserProfileLocalDatabase.Instance;
-            // hasRow is true only when the count is zero, so the default user is seeded only into
-            // an empty table.
-            bool hasRow = userProfileLocalDatabase.CountRowsAsync().Result == 0;
-            if (hasRow)
+            // The default user is seeded only into an empty table.
+            bool isEmpty = userProfileLocalDatabase.CountRowsAsync().Result == 0;
+            if (isEmpty)
             {
                 // The fixed ID 1 gives the seeded row a known key.
                 var profileLocal = new UserProfileLocal()

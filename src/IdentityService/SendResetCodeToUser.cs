@@ -21,16 +21,16 @@ namespace Garbetec.IdentityService
         public async static Task<bool> SendResetCodeViaEmail(string Email)
         {
             string resetCode = GenerateSecurityCode.GenerateSecurityCode6Digit();
-            MailMessage mm = new MailMessage();
-            mm.From = new MailAddress("noreply@app-identity.example", "Brilanex APP Identity System");
-            mm.To.Add(Email);
-            mm.Subject = "Brilanex APP Reset Code";
-            mm.Body = "<p>Thank you for choosing Brilanex APP</p>" +
+            MailMessage mailMessage = new MailMessage();
+            mailMessage.From = new MailAddress("noreply@app-identity.example", "Brilanex APP Identity System");
+            mailMessage.To.Add(Email);
+            mailMessage.Subject = "Brilanex APP Reset Code";
+            mailMessage.Body = "<p>Thank you for choosing Brilanex APP</p>" +
                         "Your verification code is <strong>" + resetCode + "</strong>." +
                         "</p>" +
                         "<p>Sincerely .</p>" +
                         "<p>app-support.example</p>";
-            mm.IsBodyHtml = true;
+            mailMessage.IsBodyHtml = true;
 
             SmtpClient smtp = new SmtpClient();
             smtp.Port = Jeeves.SmtpPort;
@@ -38,16 +38,16 @@ namespace Garbetec.IdentityService
             smtp.EnableSsl = Jeeves.SmtpEnableSsl;
             smtp.UseDefaultCredentials = false;
             smtp.Credentials = new NetworkCredential("noreply@app-identity.example", Jeeves.SmtpPassword);
-            using (mm)
+            using (mailMessage)
             using (smtp)
-                smtp.Send(mm);
+                smtp.Send(mailMessage);
 
             //save in local DB to gain access  after email send successfully
-            var curDB = await SecurityCodeDatabase.Instance;
-            Garbetec.Models.SecurityCode secu = new Garbetec.Models.SecurityCode();
-            secu.ID = 1;
-            secu.SecurityCodeStored = resetCode;
-            await curDB.SaveSecurityCodeAsync(secu);
+            var database = await SecurityCodeDatabase.Instance;
+            Garbetec.Models.SecurityCode securityCode = new Garbetec.Models.SecurityCode();
+            securityCode.ID = 1;
+            securityCode.SecurityCodeStored = resetCode;
+            await database.SaveSecurityCodeAsync(securityCode);
             return true;
         }
     }

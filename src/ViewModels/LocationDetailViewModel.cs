@@ -265,8 +265,8 @@ namespace Garbetec.ViewModels
                 TrnOrderNumber = DateTime.Now.ToString("yyyyMMddHHmmssFFF");
                 string retValue = merchantID + trnAmount + TrnOrderNumber + hashKey;
                 var sha1 = new SHA1Managed();
-                byte[] retHexValue = Encoding.UTF8.GetBytes(retValue);
-                byte[] hash = sha1.ComputeHash(retHexValue);
+                byte[] retValueBytes = Encoding.UTF8.GetBytes(retValue);
+                byte[] hash = sha1.ComputeHash(retValueBytes);
                 StringBuilder sb = new StringBuilder();
                 foreach (byte b in hash)
                 {

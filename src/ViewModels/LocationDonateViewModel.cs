@@ -346,7 +346,7 @@ namespace Garbetec.ViewModels
                     // The join keeps only provinces with at least one church. A province with
                     // three churches appears three times until Distinct removes the repeats.
                     var e = from provinceState in value
-                            join churches in App.listChurches on provinceState.ID equals churches.ProvinceStateID
+                            join church in App.listChurches on provinceState.ID equals church.ProvinceStateID
                             orderby provinceState.Name
                             select provinceState;
 
@@ -364,7 +364,7 @@ namespace Garbetec.ViewModels
                 if (_selectedProvinceState != null)
                 {
                     return _listOfChurches
-                            .Where(listOfChurches => listOfChurches.ProvinceStateID == _selectedProvinceState.ID)
+                            .Where(church => church.ProvinceStateID == _selectedProvinceState.ID)
                                         .ToList();
                 }
                 else
@@ -441,17 +441,17 @@ namespace Garbetec.ViewModels
             try
             {
                 // The favourite is read from key 1; a null result leaves the selection unchanged.
-                ChurchLocal crhLocal = await (await FavoriteChurchDatabase.Instance).GetChurchAsync(1);
+                ChurchLocal favoriteChurch = await (await FavoriteChurchDatabase.Instance).GetChurchAsync(1);
 
-                if (crhLocal != null)
+                if (favoriteChurch != null)
                 {
-                    var crh = from church in App.listChurches
-                              where church.ID == crhLocal.ChurchID
-                              select church;
+                    var churches = from church in App.listChurches
+                                   where church.ID == favoriteChurch.ChurchID
+                                   select church;
 
                     // This is null when the favourite's ID is not in App.listChurches, which
                     // clears the selection.
-                    SelectedChurch = crh.ToList().FirstOrDefault();
+                    SelectedChurch = churches.ToList().FirstOrDefault();
 
                     OnPropertyChanged("SelectedChurch");
                 }

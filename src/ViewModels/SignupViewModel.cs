@@ -25,7 +25,7 @@ namespace Garbetec.ViewModels
         private bool isVisibleErrorPassword;
 
         private string confirmPassword;
-        private string errorConfirmPassowrd;
+        private string errorConfirmPassword;
         private bool isVisibleErrorConfirmPassword;
 
         private string errorSignup;
@@ -356,11 +356,11 @@ namespace Garbetec.ViewModels
         {
             get
             {
-                return errorConfirmPassowrd;
+                return errorConfirmPassword;
             }
             set
             {
-                errorConfirmPassowrd = value;
+                errorConfirmPassword = value;
             }
         }
         public bool IsVisibleErrorConfirmPassword

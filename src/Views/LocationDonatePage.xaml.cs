@@ -24,27 +24,27 @@ namespace Garbetec.Views
             base.OnAppearing();
             // to make sure that the class has loaded everything...
             string strMsg = "";
-            bool blnFlag = true;
+            bool listsLoaded = true;
             // Each empty list adds its own line, so the label names every list that failed to
             // load, not just the first.
             if (App.listChurches.Count <= 0)
             {
                 strMsg += "- Cannot load Churches\n";
-                blnFlag = false;
+                listsLoaded = false;
             }
             if (App.listCountries.Count <= 0)
             {
                 strMsg += "- Cannot load Countries\n";
-                blnFlag = false;
+                listsLoaded = false;
             }
             if (App.listProvinceStates.Count <= 0)
             {
                 strMsg += "- Cannot load Provinces/State\n";
-                blnFlag = false;
+                listsLoaded = false;
             }
 
             // The label is only set on failure.
-            if (blnFlag == false)
+            if (listsLoaded == false)
             {
                 lblResult.Text = strMsg;
             }
